@@ -1,0 +1,20 @@
+using System;
+using System.Windows.Forms;
+
+namespace BarcodePrint
+{
+    static class Program
+    {
+        /// <summary>
+        /// 应用程序的主入口点。
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            Application.EnableVisualStyles();
+            // Must run before any window is created, or Windows Forms throws.
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new BarcodePrintTest());
+        }
+    }
+}
