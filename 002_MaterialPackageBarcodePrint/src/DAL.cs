@@ -9,6 +9,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using MaterialPackageBarcodePrint.Model;
+using UploadMaterialInformation;
 
 
 namespace MaterialPackageBarcodePrint

@@ -3,14 +3,23 @@ using System.Text;
 using System;
 using System.Security.Cryptography;
 using System.IO;
+using System.Data;
 
-namespace MaterialPackageBarcodePrint
+namespace Common
 {
 	/// <summary>
 	///全部公共方法
 	/// </summary>
 	public class Mtd
 	{
+		#region 多语言
+		public static string Language;
+		public static DataTable dtMultiLanguageWordBank;
+		public static DataTable dtMultiLanguageMapping;
+		public static string filePathWordBank = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "XML", "MultiLanguageWordBank.xml");
+		public static string filePathMapping = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "XML", "MultiLanguageMapping.xml");
+		#endregion
+
 		 #region DES解密 
 		private static byte[] IV = { 0x12, 0x34, 0x56, 0x78, 0x90, 0xAB, 0xCD, 0xEF };
 

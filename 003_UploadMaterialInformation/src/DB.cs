@@ -10,7 +10,7 @@ namespace UploadMaterialInformation
     /// Opens a fresh connection per call against the local SQL Express instance; every helper
     /// closes it in finally.
     /// </summary>
-    public class DB
+    public partial class DB
     {
         String connectionString = "server=127.0.0.1\\SQLEXPRESS;database=AWS_V5;user=sa;pwd=<password>";
         public DataTable ExecuteDataTable(String sql)
