@@ -14,7 +14,6 @@ class TdsSession
 {
     const ushort DoneMore = 0x01, DoneError = 0x02, DoneInXact = 0x04, DoneCount = 0x10, DoneAttn = 0x20;
     const byte Done = 0xFD, DoneProc = 0xFE, DoneInProc = 0xFF;
-    static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
     static long transactions;
 
     readonly TcpClient client;
@@ -167,7 +166,7 @@ class TdsSession
         db.Open();
         Sql("ATTACH DATABASE '" + Program.TanksDb.Replace("'", "''") + "' AS Tanks");
         w.EnvChange(1, TdsWriter.BVarChar(database.Length > 0 ? database : "AWS_V5"), TdsWriter.BVarChar("master"));
-        w.EnvChange(7, Collation, Array.Empty<byte>());
+        w.EnvChange(7, TdsWriter.Collation, Array.Empty<byte>());
         var ack = new TdsWriter();
         ack.Byte(1);
         ack.Bytes(new byte[] { 0x74, 0x00, 0x00, 0x04 });
@@ -420,6 +419,8 @@ class Column
 /// <summary>Builds TDS tokens (little-endian, UTF-16 strings).</summary>
 class TdsWriter
 {
+    /// <summary>SQL_Latin1_General_CP1_CI_AS; every text column here is nvarchar.</summary>
+    public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
     readonly MemoryStream stream = new();
 
     public byte[] ToArray() => stream.ToArray();
@@ -494,7 +495,7 @@ class TdsWriter
                 case Kind.Float: Byte(0x6D); Byte(8); break;
                 case Kind.DateTime: Byte(0x6F); Byte(8); break;
                 case Kind.Decimal: Byte(0x6A); Byte((byte)c.DecimalLength); Byte((byte)c.Precision); Byte((byte)c.Scale); break;
-                default: Byte(0xE7); UShort(c.Length * 2); Bytes(new byte[] { 0x09, 0x04, 0xD0, 0x00, 0x34 }); break;
+                default: Byte(0xE7); UShort(c.Length * 2); Bytes(Collation); break;
             }
             Bytes(BVarChar(c.Name));
         }
