@@ -36,16 +36,18 @@ class TdsSession
         {
             while (true)
             {
-                byte[] header = ReadExact(8);
-                if (header == null) break;
-                byte type = header[0], status = header[1];
+                // A message is one or more packets; the last has status bit 0x01 (EOM).
+                byte[] header, first = null;
                 var payload = new MemoryStream();
-                payload.Write(ReadExact(((header[2] << 8) | header[3]) - 8));
-                while ((header[1] & 0x01) == 0)
+                do
                 {
                     header = ReadExact(8);
+                    if (header == null) return;
+                    first ??= header;
                     payload.Write(ReadExact(((header[2] << 8) | header[3]) - 8));
                 }
+                while ((header[1] & 0x01) == 0);
+                byte type = first[0], status = first[1];
                 var w = new TdsWriter();
                 if ((status & 0x18) != 0)
                 {
@@ -127,7 +129,8 @@ class TdsSession
             case 0x12: PreLogin(w); break;
             case 0x10: Login(p, w); break;
             case 0x01:
-                Batch(w, Encoding.Unicode.GetString(p, SkipHeaders(p), p.Length - SkipHeaders(p)), null, Done);
+                int text = SkipHeaders(p);
+                Batch(w, Encoding.Unicode.GetString(p, text, p.Length - text), null, Done);
                 break;
             case 0x03: Rpc(p, w); break;
             case 0x0E: TransactionManager(p, w); break;
@@ -526,38 +529,34 @@ class TdsWriter
         Byte(0xD1);
         for (int i = 0; i < columns.Length; i++)
         {
-            object v = values[i];
-            switch (columns[i].Kind)
-            {
-                case Kind.NVarChar:
-                    if (v == null) { UShort(0xFFFF); break; }
-                    byte[] text = Encoding.Unicode.GetBytes((string)v);
-                    UShort(text.Length);
-                    Bytes(text);
-                    break;
-                case Kind.Int: if (v == null) Byte(0); else { Byte(4); Bytes(BitConverter.GetBytes((int)v)); } break;
-                case Kind.BigInt: if (v == null) Byte(0); else { Byte(8); Bytes(BitConverter.GetBytes((long)v)); } break;
-                case Kind.Bit: if (v == null) Byte(0); else { Byte(1); Byte((byte)((bool)v ? 1 : 0)); } break;
-                case Kind.Float: if (v == null) Byte(0); else { Byte(8); Bytes(BitConverter.GetBytes((double)v)); } break;
-                case Kind.DateTime:
-                    if (v == null) { Byte(0); break; }
-                    var t = (DateTime)v;
-                    Byte(8);
-                    Bytes(BitConverter.GetBytes((t.Date - new DateTime(1900, 1, 1)).Days));
-                    Bytes(BitConverter.GetBytes((uint)Math.Round(t.TimeOfDay.TotalMilliseconds * 0.3)));
-                    break;
-                case Kind.Decimal:
-                    if (v == null) { Byte(0); break; }
-                    decimal d = (decimal)v;
-                    int length = columns[i].DecimalLength;
-                    byte[] magnitude = new BigInteger(Math.Round(Math.Abs(d) * (decimal)Math.Pow(10, columns[i].Scale))).ToByteArray();
-                    Byte((byte)length);
-                    Byte((byte)(d < 0 ? 0 : 1));
-                    var padded = new byte[length - 1];
-                    Array.Copy(magnitude, padded, Math.Min(magnitude.Length, padded.Length));
-                    Bytes(padded);
-                    break;
-            }
+            byte[] data = values[i] == null ? null : Value(columns[i], values[i]);
+            if (columns[i].Kind == Kind.NVarChar) UShort(data == null ? 0xFFFF : data.Length);
+            else Byte((byte)(data == null ? 0 : data.Length));
+            if (data != null) Bytes(data);
+        }
+    }
+
+    /// <summary>A value's bytes, which the row writes after their length.</summary>
+    static byte[] Value(Column column, object v)
+    {
+        switch (column.Kind)
+        {
+            case Kind.NVarChar: return Encoding.Unicode.GetBytes((string)v);
+            case Kind.Int: return BitConverter.GetBytes((int)v);
+            case Kind.BigInt: return BitConverter.GetBytes((long)v);
+            case Kind.Bit: return new[] { (byte)((bool)v ? 1 : 0) };
+            case Kind.Float: return BitConverter.GetBytes((double)v);
+            case Kind.DateTime:
+                var t = (DateTime)v;
+                return BitConverter.GetBytes((t.Date - new DateTime(1900, 1, 1)).Days)
+                    .Concat(BitConverter.GetBytes((uint)Math.Round(t.TimeOfDay.TotalMilliseconds * 0.3))).ToArray();
+            default:
+                decimal d = (decimal)v;
+                byte[] magnitude = new BigInteger(Math.Round(Math.Abs(d) * (decimal)Math.Pow(10, column.Scale))).ToByteArray();
+                var data = new byte[column.DecimalLength];
+                data[0] = (byte)(d < 0 ? 0 : 1);
+                Array.Copy(magnitude, 0, data, 1, Math.Min(magnitude.Length, data.Length - 1));
+                return data;
         }
     }
 }
