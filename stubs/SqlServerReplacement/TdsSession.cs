@@ -167,6 +167,13 @@ class TdsSession
         string database = Encoding.Unicode.GetString(p, BitConverter.ToUInt16(p, 68), 2 * BitConverter.ToUInt16(p, 70));
         db = new SqliteConnection("Data Source=" + Program.MainDb + ";Pooling=False;Default Timeout=30");
         db.Open();
+        var inv = CultureInfo.InvariantCulture;
+        db.CreateFunction("LEN", (string s) => s == null ? (long?)null : s.TrimEnd(' ').Length);
+        db.CreateFunction("tsql_left", (string s, long n) => s?.Substring(0, (int)Math.Min(Math.Max(n, 0), s.Length)));
+        db.CreateFunction("tsql_convert", (long n, string s) => s?.Substring(0, (int)Math.Min(n, s.Length)));
+        db.CreateFunction("year", (string t) => t == null ? (long?)null : DateTime.Parse(t, inv).Year);
+        db.CreateFunction("month", (string t) => t == null ? (long?)null : DateTime.Parse(t, inv).Month);
+        db.CreateFunction("day", (string t) => t == null ? (long?)null : DateTime.Parse(t, inv).Day);
         Sql("ATTACH DATABASE '" + Program.TanksDb.Replace("'", "''") + "' AS Tanks");
         w.EnvChange(1, TdsWriter.BVarChar(database.Length > 0 ? database : "AWS_V5"), TdsWriter.BVarChar("master"));
         w.EnvChange(7, TdsWriter.Collation, Array.Empty<byte>());
@@ -253,13 +260,7 @@ class TdsSession
     /// the first error, which becomes an ERROR token.</summary>
     bool Batch(TdsWriter w, string sql, Dictionary<string, object> parameters, byte doneToken)
     {
-        string unmapped = TSql.UnmappedWord(sql);
-        if (unmapped != null)
-        {
-            w.Error("SQL Server replacement: this batch uses " + unmapped + ", which is not mapped to SQLite (T-SQL variables, EXEC and PIVOT are not supported)");
-            w.Done(doneToken, DoneError, 0, 0);
-            return false;
-        }
+        if (TSql.IsScript(sql)) return Script(w, sql, doneToken);
         List<string> statements = TSql.Split(sql);
         if (statements.Count == 0) w.Done(doneToken, 0, 0, 0);
         for (int i = 0; i < statements.Count; i++)
@@ -289,23 +290,109 @@ class TdsSession
         return true;
     }
 
+    /// <summary>Runs a batch that declares variables, EXECs or PIVOTs as a small script, statement
+    /// by statement, every query and expression still run by SQLite. A failed script is rolled back.</summary>
+    bool Script(TdsWriter w, string sql, byte doneToken)
+    {
+        try
+        {
+            RunScript(w, sql, doneToken);
+            w.Done(doneToken, (ushort)((doneToken == DoneInProc ? DoneMore : 0) | (transaction != 0 ? DoneInXact : 0)), 0, 0);
+            return true;
+        }
+        catch (Exception e) when (e is SqliteException || e is FormatException || e is InvalidCastException || e is OverflowException)
+        {
+            Sql("ROLLBACK TO script");
+            Sql("RELEASE script");
+            w.Error(e.Message);
+            w.Done(doneToken, DoneError, 0, 0);
+            return false;
+        }
+    }
+
+    /// <summary>DECLARE, SET, IF, BEGIN ... END, BEGIN/COMMIT TRAN, SELECT @v = ... (once per row, in
+    /// order), EXEC sp_executesql @v (its own batch), and the statements that a plain batch runs.</summary>
+    void RunScript(TdsWriter w, string sql, byte doneToken)
+    {
+        var variables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        var strings = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        List<string> statements = TSql.Split(sql);
+        object Scalar(string query)
+        {
+            using var command = Command(TSql.Translate(query, strings), variables);
+            return command.ExecuteScalar();
+        }
+        void Statement(string statement)
+        {
+            string word = Regex.Match(statement, @"^\w+").Value.ToUpperInvariant();
+            string plain = Regex.Replace(statement, @"\s+", " ").ToUpperInvariant();
+            Match m;
+            var assignment = TSql.Assignment(statement);
+            if ((m = Regex.Match(statement, @"^DECLARE\s+(@\w+)\s+(\w+)", RegexOptions.IgnoreCase)).Success)
+            {
+                variables[m.Groups[1].Value] = null;
+                if (m.Groups[2].Value.EndsWith("varchar", StringComparison.OrdinalIgnoreCase)) strings.Add(m.Groups[1].Value);
+            }
+            else if (Regex.IsMatch(plain, "^SET (NOCOUNT|XACT_ABORT) (ON|OFF)$")) { }
+            else if (Regex.IsMatch(plain, "^(BEGIN|COMMIT) TRAN(SACTION)?$")) Sql(word == "BEGIN" ? "SAVEPOINT script" : "RELEASE script");
+            else if ((m = Regex.Match(statement, @"^SET\s+(@\w+)\s*=\s*(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline)).Success)
+            {
+                variables[m.Groups[1].Value] = Scalar("SELECT " + m.Groups[2].Value);
+            }
+            else if ((m = Regex.Match(statement, @"^EXEC(UTE)?\s+sp_executesql\s+(@\w+)$", RegexOptions.IgnoreCase)).Success)
+            {
+                RunScript(w, variables[m.Groups[2].Value] as string ?? "", doneToken);
+            }
+            else if (assignment != null)
+            {
+                var (name, expression, rest) = assignment.Value;
+                for (int row = 0; Scalar("SELECT " + expression + " " + rest + " LIMIT 1 OFFSET " + row) is object value; row++) variables[name] = value;
+            }
+            else if (new[] { "SELECT", "INSERT", "UPDATE", "DELETE", "TRUNCATE", "DROP" }.Contains(word))
+            {
+                ushort curCmd = TSql.CurCmd(statement);
+                long count = Execute(w, TSql.Translate(statement, strings), variables, curCmd);
+                w.Done(doneToken, (ushort)(DoneMore | (count >= 0 ? DoneCount : 0) | (transaction != 0 ? DoneInXact : 0)), curCmd, count);
+            }
+            else throw new FormatException(TSql.Unmapped(word));
+        }
+        int Run(int i, bool run)
+        {
+            if (Regex.IsMatch(statements[i], @"^IF\b", RegexOptions.IgnoreCase))
+            {
+                return Run(i + 1, run && Convert.ToInt64(Scalar("SELECT CASE WHEN " + statements[i].Substring(2) + " THEN 1 ELSE 0 END")) == 1);
+            }
+            if (statements[i].Equals("BEGIN", StringComparison.OrdinalIgnoreCase))
+            {
+                for (i++; i < statements.Count && !statements[i].Equals("END", StringComparison.OrdinalIgnoreCase);) i = Run(i, run);
+                return i + 1;
+            }
+            if (run) Statement(statements[i]);
+            return i + 1;
+        }
+        for (int i = 0; i < statements.Count;) i = Run(i, true);
+    }
+
+    SqliteCommand Command(string sql, Dictionary<string, object> parameters)
+    {
+        var command = db.CreateCommand();
+        command.CommandText = sql;
+        foreach (var parameter in parameters ?? new Dictionary<string, object>())
+        {
+            if (Regex.IsMatch(sql, Regex.Escape(parameter.Key) + @"\b", RegexOptions.IgnoreCase))
+            {
+                command.Parameters.AddWithValue(parameter.Key, ToSqlite(parameter.Value));
+            }
+        }
+        return command;
+    }
+
     /// <summary>Runs one statement; a query's columns and rows go to the writer. Returns the
     /// row count, or -1 when there is none to give.</summary>
     long Execute(TdsWriter w, string sql, Dictionary<string, object> parameters, ushort curCmd)
     {
         if (fmtOnly && curCmd != 0xC1) return -1;
-        using var command = db.CreateCommand();
-        command.CommandText = sql;
-        if (parameters != null)
-        {
-            foreach (var parameter in parameters)
-            {
-                if (Regex.IsMatch(sql, Regex.Escape(parameter.Key) + @"\b", RegexOptions.IgnoreCase))
-                {
-                    command.Parameters.AddWithValue(parameter.Key, ToSqlite(parameter.Value));
-                }
-            }
-        }
+        using var command = Command(sql, parameters);
         using var reader = command.ExecuteReader();
         if (reader.FieldCount == 0) return reader.RecordsAffected;
         var rows = new List<object[]>();
