@@ -256,6 +256,12 @@ class TdsSession
         w.Done(DoneProc, (ushort)(ok ? 0 : DoneError), 0xE0, 0);
     }
 
+    /// <summary>The errors of a statement, which the client gets as an ERROR token.</summary>
+    static bool IsStatementError(Exception e) =>
+        e is SqliteException || e is FormatException || e is InvalidCastException || e is OverflowException;
+
+    ushort InXact => (ushort)(transaction != 0 ? DoneInXact : 0);
+
     /// <summary>Runs each statement of a batch and writes its results and DONE token; stops at
     /// the first error, which becomes an ERROR token.</summary>
     bool Batch(TdsWriter w, string sql, Dictionary<string, object> parameters, byte doneToken)
@@ -265,7 +271,7 @@ class TdsSession
         if (statements.Count == 0) w.Done(doneToken, 0, 0, 0);
         for (int i = 0; i < statements.Count; i++)
         {
-            ushort more = (ushort)((i < statements.Count - 1 || doneToken == DoneInProc ? DoneMore : 0) | (transaction != 0 ? DoneInXact : 0));
+            ushort more = (ushort)((i < statements.Count - 1 || doneToken == DoneInProc ? DoneMore : 0) | InXact);
             var option = TSql.Option(statements[i]);
             if (option != null)
             {
@@ -277,10 +283,9 @@ class TdsSession
             ushort curCmd = TSql.CurCmd(statements[i]);
             try
             {
-                long count = Execute(w, TSql.Translate(statements[i]), parameters, curCmd);
-                w.Done(doneToken, (ushort)(more | (count >= 0 ? DoneCount : 0)), curCmd, count);
+                Execute(w, TSql.Translate(statements[i]), parameters, curCmd, doneToken, more);
             }
-            catch (Exception e) when (e is SqliteException || e is FormatException || e is InvalidCastException || e is OverflowException)
+            catch (Exception e) when (IsStatementError(e))
             {
                 w.Error(e.Message);
                 w.Done(doneToken, DoneError, curCmd, 0);
@@ -297,10 +302,10 @@ class TdsSession
         try
         {
             RunScript(w, sql, doneToken);
-            w.Done(doneToken, (ushort)((doneToken == DoneInProc ? DoneMore : 0) | (transaction != 0 ? DoneInXact : 0)), 0, 0);
+            w.Done(doneToken, (ushort)((doneToken == DoneInProc ? DoneMore : 0) | InXact), 0, 0);
             return true;
         }
-        catch (Exception e) when (e is SqliteException || e is FormatException || e is InvalidCastException || e is OverflowException)
+        catch (Exception e) when (IsStatementError(e))
         {
             Sql("ROLLBACK TO script");
             Sql("RELEASE script");
@@ -327,7 +332,6 @@ class TdsSession
             string word = Regex.Match(statement, @"^\w+").Value.ToUpperInvariant();
             string plain = Regex.Replace(statement, @"\s+", " ").ToUpperInvariant();
             Match m;
-            var assignment = TSql.Assignment(statement);
             if ((m = Regex.Match(statement, @"^DECLARE\s+(@\w+)\s+(\w+)", RegexOptions.IgnoreCase)).Success)
             {
                 variables[m.Groups[1].Value] = null;
@@ -343,16 +347,13 @@ class TdsSession
             {
                 RunScript(w, variables[m.Groups[2].Value] as string ?? "", doneToken);
             }
-            else if (assignment != null)
+            else if (TSql.Assignment(statement) is (string name, string expression, string rest))
             {
-                var (name, expression, rest) = assignment.Value;
                 for (int row = 0; Scalar("SELECT " + expression + " " + rest + " LIMIT 1 OFFSET " + row) is object value; row++) variables[name] = value;
             }
             else if (new[] { "SELECT", "INSERT", "UPDATE", "DELETE", "TRUNCATE", "DROP" }.Contains(word))
             {
-                ushort curCmd = TSql.CurCmd(statement);
-                long count = Execute(w, TSql.Translate(statement, strings), variables, curCmd);
-                w.Done(doneToken, (ushort)(DoneMore | (count >= 0 ? DoneCount : 0) | (transaction != 0 ? DoneInXact : 0)), curCmd, count);
+                Execute(w, TSql.Translate(statement, strings), variables, TSql.CurCmd(statement), doneToken, (ushort)(DoneMore | InXact));
             }
             else throw new FormatException(TSql.Unmapped(word));
         }
@@ -387,9 +388,17 @@ class TdsSession
         return command;
     }
 
-    /// <summary>Runs one statement; a query's columns and rows go to the writer. Returns the
-    /// row count, or -1 when there is none to give.</summary>
-    long Execute(TdsWriter w, string sql, Dictionary<string, object> parameters, ushort curCmd)
+    /// <summary>Runs one statement; a query's columns and rows go to the writer, then the
+    /// statement's DONE token with its row count, where there is one to give.</summary>
+    void Execute(TdsWriter w, string sql, Dictionary<string, object> parameters, ushort curCmd, byte doneToken, ushort more)
+    {
+        long count = Rows(w, sql, parameters, curCmd);
+        w.Done(doneToken, (ushort)(more | (count >= 0 ? DoneCount : 0)), curCmd, count);
+    }
+
+    /// <summary>The columns and rows of a query go to the writer. Returns the row count, or -1
+    /// when there is none to give.</summary>
+    long Rows(TdsWriter w, string sql, Dictionary<string, object> parameters, ushort curCmd)
     {
         if (fmtOnly && curCmd != 0xC1) return -1;
         using var command = Command(sql, parameters);
