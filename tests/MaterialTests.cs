@@ -197,15 +197,15 @@ namespace Tests
         }
 
         /// <summary>Two weighed lots of a new package: the first weighs 1.25 of part A and 2.5 of part B,
-        /// the second 0.5 of A. The parts' names are a new ASCII prefix followed by A and B.</summary>
+        /// the second 0.5 of A. The parts' names are a new ASCII prefix followed by A and B[K].</summary>
         string[] ReportLots(out string packageNo, out string prefix)
         {
             string id = AddPackage(bll, out packageNo);
             prefix = New("R");
             string a = New("M"), b = New("M");
             bll.AddParts(new PartsModel { PartNo = a, PartName = prefix + "A", PartType = 0 });
-            bll.AddParts(new PartsModel { PartNo = b, PartName = prefix + "B", PartType = 0 });
-            var lots = new[] { New("L"), New("L") };
+            bll.AddParts(new PartsModel { PartNo = b, PartName = prefix + "B[K]", PartType = 0 });
+            var lots = new[] { New("L1"), New("L2") };
             var weighed = new[] { new[] { (a, 1.25m), (b, 2.5m) }, new[] { (a, 0.5m) } };
             for (int i = 0; i < 2; i++)
             {
@@ -227,13 +227,13 @@ namespace Tests
             DateTime today = DateTime.Today;
 
             DataTable byDay = bll.GetMainMaterialRecord(today, today, 2, prefix);
-            Assert.Equal(new[] { "ConsumptionTime", prefix + "A", prefix + "B", "Total" }, Columns(byDay));
-            Assert.Equal(new object[] { today.ToString("yyyy-M-d"), 1.75m, 2.5m, 4.25m }, byDay.Rows.Cast<DataRow>().Single().ItemArray);
+            Assert.Equal(new[] { "ConsumptionTime", prefix + "A", prefix + "B[K]", "Total" }, Columns(byDay));
+            Assert.Equal(new object[] { today.ToString("yyyy-MM-dd"), 1.75m, 2.5m, 4.25m }, byDay.Rows.Cast<DataRow>().Single().ItemArray);
             Assert.Equal(today.ToString("yyyy"), bll.GetMainMaterialRecord(today, today, 0, prefix).Rows.Cast<DataRow>().Single()["ConsumptionTime"]);
 
             DataTable partB = bll.GetMainMaterialRecord(today, today, 2, prefix + "B");
-            Assert.Equal(new[] { "ConsumptionTime", prefix + "B", "Total" }, Columns(partB));
-            Assert.Equal(new object[] { today.ToString("yyyy-M-d"), 2.5m, 2.5m }, partB.Rows[0].ItemArray);
+            Assert.Equal(new[] { "ConsumptionTime", prefix + "B[K]", "Total" }, Columns(partB));
+            Assert.Equal(new object[] { today.ToString("yyyy-MM-dd"), 2.5m, 2.5m }, partB.Rows[0].ItemArray);
             Assert.Empty(bll.GetMainMaterialRecord(today.AddDays(-3), today.AddDays(-2), 2, prefix).Rows.Cast<DataRow>());
         }
 
@@ -244,7 +244,7 @@ namespace Tests
             DateTime today = DateTime.Today;
 
             DataTable record = bll.GetPackageRecord(today, today, packageNo, "");
-            Assert.Equal(new[] { "WeighTime", "R_PackageNo", "R_PackageLotNum", "R_PackageWeight", prefix + "A", prefix + "B" }, Columns(record));
+            Assert.Equal(new[] { "WeighTime", "R_PackageNo", "R_PackageLotNum", "R_PackageWeight", prefix + "A", prefix + "B[K]" }, Columns(record));
             Assert.Equal(new[] { new object[] { packageNo, lots[0], 3.75m, 1.25m, 2.5m }, new object[] { packageNo, lots[1], 0.5m, 0.5m, DBNull.Value } },
                 record.Rows.Cast<DataRow>().Select(r => r.ItemArray.Skip(1).ToArray()));
             Assert.Equal(today, ((DateTime)record.Rows[0]["WeighTime"]).Date);

@@ -873,25 +873,25 @@ namespace MaterialPackageBarcodePrint
                 // included; for To = 5 March the bound is 6 March 00:00.
                 var dtTo = To.AddDays(1).ToString("yyyy-MM-dd 00:00:00");
                 string Scolmname = "";
-                // 0 groups by year, 1 by year-month, anything else by year-month-day; month and
-                // day are not padded, so 2024-3 sorts after 2024-12 as text.
+                // 0 groups by year, 1 by year-month, anything else by year-month-day; style 120
+                // pads month and day (2024-03), so the periods sort as text in date order.
                 if (iType == 0)
                 {
                     Scolmname = " convert(nvarchar(4),year(t1.CreateTime)) ";
                 }
                 else if (iType == 1)
                 {
-                    Scolmname = " convert(nvarchar(4),year(t1.CreateTime))+''-''+convert(nvarchar(2),month(t1.CreateTime)) ";
+                    Scolmname = " convert(nvarchar(7),t1.CreateTime,120) ";
                 }
                 else
                 {
-                    Scolmname = " convert(nvarchar(4),year(t1.CreateTime))+''-''+convert(nvarchar(2),month(t1.CreateTime))+''-''+convert(nvarchar(2),day(t1.CreateTime)) ";
+                    Scolmname = " convert(nvarchar(10),t1.CreateTime,120) ";
                 }
                 StringBuilder selectSql = new StringBuilder();
-                selectSql.AppendLine(" DECLARE @ColName varchar(4000) ");
-                selectSql.AppendLine(" DECLARE @ColNames varchar(4000) ");
-                selectSql.AppendLine(" DECLARE @ColNameAdd varchar(4000) ");
-                selectSql.AppendLine(" DECLARE @selectSQL nvarchar(4000) ");
+                selectSql.AppendLine(" DECLARE @ColName varchar(max) ");
+                selectSql.AppendLine(" DECLARE @ColNames varchar(max) ");
+                selectSql.AppendLine(" DECLARE @ColNameAdd varchar(max) ");
+                selectSql.AppendLine(" DECLARE @selectSQL nvarchar(max) ");
                 selectSql.AppendLine(" DECLARE @dtFrom varchar(20) ");
                 selectSql.AppendLine(" DECLARE @dtTo varchar(20) ");
                 selectSql.AppendLine(" DECLARE @MaterialNo nvarchar(50) ");
@@ -915,13 +915,13 @@ namespace MaterialPackageBarcodePrint
                 // Builds "[A],[B]," in name order; the trailing comma is cut off below, and this
                 // list feeds the PIVOT IN clause, so every distinct name must appear here or its
                 // weight is lost.
-                selectSql.AppendLine("             select @ColName=@ColName+'['+MaterialNo+'],' from #T1 order by [MaterialNo] ");
+                selectSql.AppendLine("             select @ColName=@ColName+QUOTENAME(MaterialNo)+',' from #T1 order by [MaterialNo] ");
                 // Builds "ISNULL([A],0) [A]," so an empty period shows 0 instead of NULL in each
                 // material column.
-                selectSql.AppendLine("             select @ColNames=@ColNames+'ISNULL('+'['+MaterialNo+'],'+'0) '+'['+MaterialNo+']'+',' from #T1 order by [MaterialNo] ");
+                selectSql.AppendLine("             select @ColNames=@ColNames+'ISNULL('+QUOTENAME(MaterialNo)+','+'0) '+QUOTENAME(MaterialNo)+',' from #T1 order by [MaterialNo] ");
                 // Builds "ISNULL([A],0)+ISNULL([B],0)+" for the Total column; the trailing plus is
                 // trimmed below.
-                selectSql.AppendLine("             select @ColNameAdd=@ColNameAdd+'ISNULL('+'['+MaterialNo+'],'+'0)'+'+' from #T1 order by [MaterialNo] ");
+                selectSql.AppendLine("             select @ColNameAdd=@ColNameAdd+'ISNULL('+QUOTENAME(MaterialNo)+','+'0)'+'+' from #T1 order by [MaterialNo] ");
                 selectSql.AppendLine("             truncate table #T1 ");
                 selectSql.AppendLine("             drop table #T1 ");
                 selectSql.AppendLine("         END ");
@@ -978,17 +978,15 @@ namespace MaterialPackageBarcodePrint
             {
                 DB db = new DB();
                 var dtFrom = From.ToString("yyyy-MM-dd 00:00:00");
-                // Exclusive bound for the #T1 column list; the dynamic query below uses "<=" on
-                // the same bound, so a row stamped exactly at midnight of the next day can be
-                // counted without a column.
+                // Exclusive bound, used with "<" by both the #T1 column list and the dynamic query.
                 var dtTo = To.AddDays(1).ToString("yyyy-MM-dd 00:00:00");
                 StringBuilder selectSql = new StringBuilder();
                 selectSql.AppendLine(" DECLARE @PackageNo varchar(4000) ");
                 selectSql.AppendLine(" DECLARE @PackageLotNum varchar(4000) ");
-                selectSql.AppendLine(" DECLARE @selectSQL nvarchar(4000)");
+                selectSql.AppendLine(" DECLARE @selectSQL nvarchar(max)");
                 selectSql.AppendLine(" DECLARE @dtFrom varchar(20) ");
                 selectSql.AppendLine(" DECLARE @dtTo varchar(20) ");
-                selectSql.AppendLine(" DECLARE @ColName varchar(2000)");
+                selectSql.AppendLine(" DECLARE @ColName varchar(max)");
                 selectSql.AppendLine(" BEGIN ");
                 selectSql.AppendLine("     SET NOCOUNT ON; ");
                 selectSql.AppendLine("     SET XACT_ABORT ON; ");
@@ -1000,12 +998,11 @@ namespace MaterialPackageBarcodePrint
                 selectSql.AppendLine(string.Format(" set @dtTo='{0}' ", dtTo));
                 selectSql.AppendLine(" BEGIN TRAN ");
                 selectSql.AppendLine(" BEGIN ");
-                // The column list filters on entry CreateTime, while the dynamic query filters on
-                // sub-package CreateTime; the two must pick the same materials for PIVOT to show
-                // them.
+                // The column list and the dynamic query both filter on sub-package CreateTime, so
+                // they pick the same materials for PIVOT to show them.
                 selectSql.AppendLine(" select distinct ISNULL(t3.PartName,'NULL') AS MaterialNo into #T1 from t_MFG_PackageLotNumEntry t1  left join t_MFG_PackageLotNum t2 on t1.PackageLotNum=t2.PackageLotNum  left join [t_BAS_Parts] t3 on t1.MaterialNo=t3.PartNo  ");
-                selectSql.AppendLine(" where t2.PackageNo like '%'+ @PackageNo +'%' and  t1.PackageLotNum like '%'+ @PackageLotNum +'%'  and t1.CreateTime>=@dtFrom and t1.CreateTime<@dtTo group by t3.PartName");
-                selectSql.AppendLine(" select @ColName=@ColName+'['+MaterialNo+'],' from #T1 order by [MaterialNo] ");
+                selectSql.AppendLine(" where t2.PackageNo like '%'+ @PackageNo +'%' and  t1.PackageLotNum like '%'+ @PackageLotNum +'%'  and t2.CreateTime>=@dtFrom and t2.CreateTime<@dtTo group by t3.PartName");
+                selectSql.AppendLine(" select @ColName=@ColName+QUOTENAME(MaterialNo)+',' from #T1 order by [MaterialNo] ");
                 selectSql.AppendLine(" truncate table #T1 ");
                 selectSql.AppendLine(" drop table #T1");
                 selectSql.AppendLine(" END");
@@ -1018,7 +1015,7 @@ namespace MaterialPackageBarcodePrint
                 // A single quote is doubled once for this batch by SqlText, and once more by
                 // REPLACE for the dynamic text.
                 selectSql.AppendLine(" where t2.PackageNo like ''%'+REPLACE(@PackageNo,'''','''''')+'%''and t1.PackageLotNum like ''%'+REPLACE(@PackageLotNum,'''','''''')+'%''");
-                selectSql.AppendLine(" and t2.CreateTime>=CAST('''+CAST(@dtFrom as varchar)+''' as datetime) and t2.CreateTime<=CAST('''+CAST(@dtTo as varchar)+''' as datetime)");
+                selectSql.AppendLine(" and t2.CreateTime>=CAST('''+CAST(@dtFrom as varchar)+''' as datetime) and t2.CreateTime<CAST('''+CAST(@dtTo as varchar)+''' as datetime)");
                 selectSql.AppendLine(" ) p");
                 selectSql.AppendLine(" Pivot(SUM(WeighingValue) For MaterialNo in ('+@ColName+')) AS pvt");
                 selectSql.AppendLine(" order by WeighTime, PackageNo,PackageLotNum' ");
@@ -1063,7 +1060,7 @@ namespace MaterialPackageBarcodePrint
                 selectSql.AppendLine("left join [t_BAS_Parts] t4 on t3.MaterialNo=t4.PartNo");
                 // An empty PackageNo gives like '%%', which matches every package.
                 selectSql.AppendLine(string.Format("where t1.PackageNo like '%{0}%' ", SqlText(PackageNo)));
-                selectSql.AppendLine(string.Format("and t1.CreateTime>=CAST('{0}' as datetime) and t1.CreateTime<=CAST('{1}' as datetime)", dtFrom, dtTo));
+                selectSql.AppendLine(string.Format("and t1.CreateTime>=CAST('{0}' as datetime) and t1.CreateTime<CAST('{1}' as datetime)", dtFrom, dtTo));
                 selectSql.AppendLine("order by t1.CreateTime");
                 return db.ExecuteDataTable(selectSql.ToString());
             }

@@ -156,10 +156,14 @@ static class TSql
         var literals = new List<string>();
         string sql = Mask(statement, literals);
         foreach (var (rule, replacement) in Rules) sql = rule.Replace(sql, replacement);
-        sql = Pivot(sql);
+        sql = Pivot(sql, literals);
         if (Regex.IsMatch(sql, @"\bPIVOT\b", RegexOptions.IgnoreCase)) throw new FormatException(Unmapped("PIVOT"));
-        return Unmask(Concat(sql, strings ?? Array.Empty<string>()), literals);
+        return Unmask(Brackets(Concat(sql, strings ?? Array.Empty<string>())), literals);
     }
+
+    /// <summary>[a]]b] becomes "a]b": SQLite's brackets know no ]] escape.</summary>
+    static string Brackets(string sql) =>
+        Regex.Replace(sql, @"\[((?:[^\]]|\]\])*)\]", m => "\"" + m.Groups[1].Value.Replace("]]", "]").Replace("\"", "\"\"") + "\"");
 
     /// <summary>SELECT @v = expression FROM ...: the variable, the expression and the rest.</summary>
     public static (string, string, string)? Assignment(string statement)
@@ -171,9 +175,9 @@ static class TSql
 
     /// <summary>(query) p PIVOT(SUM(v) FOR k IN ([A],[B])) AS pvt becomes (SELECT the other columns of
     /// query, SUM(CASE WHEN k = 'A' THEN v END) AS [A], ... FROM (query) p GROUP BY the other columns) AS pvt.</summary>
-    static string Pivot(string sql)
+    static string Pivot(string sql, List<string> literals)
     {
-        var m = Regex.Match(sql, @"\)\s*(?:AS\s+)?(\w+)\s+PIVOT\s*\(\s*(\w+)\s*\(\s*(\[?\w+\]?)\s*\)\s*FOR\s+(\[?\w+\]?)\s+IN\s*\(([^()]*)\)\s*\)\s*(?:AS\s+)?(\w+)", RegexOptions.IgnoreCase);
+        var m = Regex.Match(sql, @"\)\s*(?:AS\s+)?(\w+)\s+PIVOT\s*\(\s*(\w+)\s*\(\s*(\[?\w+\]?)\s*\)\s*FOR\s+(\[?\w+\]?)\s+IN\s*\(((?:\[(?:[^\]]|\]\])*\]|[^()\[\]])*)\)\s*\)\s*(?:AS\s+)?(\w+)", RegexOptions.IgnoreCase);
         if (!m.Success) return sql;
         int open = m.Index;
         for (int depth = 0; ; open--)
@@ -184,9 +188,12 @@ static class TSql
         string query = sql.Substring(open + 1, m.Index - open - 1);
         string value = Name(m.Groups[3].Value), key = Name(m.Groups[4].Value);
         var groups = SelectNames(query).Where(n => !n.Equals(value, StringComparison.OrdinalIgnoreCase) && !n.Equals(key, StringComparison.OrdinalIgnoreCase))
-            .Select(n => "[" + n + "]").ToList();
-        var columns = m.Groups[5].Value.Split(',').Select(Name).Select(c => m.Groups[2].Value + "(CASE WHEN [" + key + "] = '"
-            + c.Replace("'", "''") + "' THEN [" + value + "] END) AS [" + c.Replace("]", "]]") + "]");
+            .Select(n => "[" + n.Replace("]", "]]") + "]").ToList();
+        var columns = Regex.Matches(m.Groups[5].Value, @"\[(?:[^\]]|\]\])*\]|[^,\s]+").Select(c => Name(c.Value)).Select(c =>
+        {
+            literals.Add("'" + c.Replace("'", "''") + "'");
+            return m.Groups[2].Value + "(CASE WHEN [" + key + "] = \u0001" + (literals.Count - 1) + "\u0001 THEN [" + value + "] END) AS [" + c.Replace("]", "]]") + "]";
+        });
         return sql.Substring(0, open) + "(SELECT " + string.Join(", ", groups.Concat(columns)) + " FROM (" + query + ") "
             + m.Groups[1].Value + " GROUP BY " + string.Join(", ", groups) + ") AS " + m.Groups[6].Value + sql.Substring(m.Index + m.Length);
     }
@@ -228,7 +235,7 @@ static class TSql
     /// variable declared as text, and adds otherwise; SQLite's + only adds, so such a run gets ||.</summary>
     static string Concat(string sql, ICollection<string> strings)
     {
-        string[] tokens = Regex.Matches(sql, @"\u0001\d+\u0001|@?[\w.]+|\[[^\]]*\]|\s+|.", RegexOptions.Singleline).Select(t => t.Value).ToArray();
+        string[] tokens = Regex.Matches(sql, @"\u0001\d+\u0001|@?[\w.]+|\[(?:[^\]]|\]\])*\]|\s+|.", RegexOptions.Singleline).Select(t => t.Value).ToArray();
         var levels = new Stack<Run>();
         levels.Push(new Run());
         void End(Run run)
