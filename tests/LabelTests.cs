@@ -79,10 +79,10 @@ namespace Tests
         [Fact]
         public void RalrerelFormPrintsOneComposedBarcodePerCopy()
         {
-            var label = Label("RALRERELBarcode", () => Click(new frm_RALREREL(), "button1", "txtMaterialNo", "T001", "txtDate", "2017-12-1", "txtWG", "20", "txtCount", "2"));
+            var label = Label("RALRERELBarcode", () => Click(new frm_RALREREL(), "button1", "txtMaterialNo", "T001", "txtDate", "2017-12-1", "txtWG", "05", "txtCount", "2"));
 
-            Assert.Equal(new[] { "10T00199991712012099901", "10T00199991712012099902" }, Values(label, "BARCODE"));
-            Assert.Equal(new[] { "物料编号:T001", "重量：20 g", "物料编号:T001", "重量：20 g" }, Values(label, "WINDOWSFONT"));
+            Assert.Equal(new[] { "10T00199991712010599901", "10T00199991712010599902" }, Values(label, "BARCODE"));
+            Assert.Equal(new[] { "物料编号:T001", "重量：5 g", "物料编号:T001", "重量：5 g" }, Values(label, "WINDOWSFONT"));
         }
 
         [Fact]
@@ -202,6 +202,26 @@ namespace Tests
                 var label = Label("2DMMicroScale01", () => new Printer("2DMMicroScale01").PrintBarcode("WO1", "B1", "F1", 200, "BC1"));
 
                 Assert.Equal(new[] { "工单号：WO1", "批次：B1" }, Values(label, "WINDOWSFONT").Take(2));
+            }
+            finally
+            {
+                File.Delete(Path.Combine(folder, "Barcode.xml"));
+            }
+        }
+
+        [Fact]
+        public void PrintingErrorsReachTheCaller()
+        {
+            // A language table without the zh-CN column that captions are read from.
+            string folder = Path.Combine(Application.StartupPath, "XML");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Barcode.xml"),
+                "<NewDataSet><BarcodeLanguage><WordCode>工单：</WordCode><en-US>Work order:</en-US></BarcodeLanguage></NewDataSet>");
+            try
+            {
+                Assert.Throws<ArgumentException>(() => new Printer("2DMMicroScale01").PrintBarcode("WO1", "B1", "F1", 200, "BC1"));
+                Assert.Throws<ArgumentException>(() => new Printer("MMicroScale01_NorroTor1").PrintBarcode_NorroTor(
+                    new WorkOrderCompletionBarcodeModel { WorkOrderNo = "WO1", listWeighingRecordModels = new List<WeighingRecordModel>() }));
             }
             finally
             {

@@ -120,6 +120,8 @@ namespace BarcodePrint
                     PrintBarcode printBarcode;
                     foreach (XmlNode nodePrint in node.ChildNodes)
                     {
+                        // A comment among the layouts is not one.
+                        if (nodePrint.NodeType != XmlNodeType.Element) continue;
                         printBarcode = new PrintBarcode();
                         printBarcode.printSetup = new PrintBarcode.PrintSetup();
                         printBarcode.printWords = new List<PrintBarcode.PrintWord>();

@@ -43,8 +43,8 @@ namespace BarcodePrint
         }
 
         /// <summary>
-        /// Any exception here is swallowed, so a broken Barcode.xml or a missing device list leaves
-        /// the services null, and the instance then prints nothing without reporting an error.
+        /// Any exception here, such as a broken Barcode.xml or a layout list that failed to load,
+        /// reaches the caller.
         /// </summary>
         public Printer(string StationName)
         {
@@ -64,6 +64,7 @@ namespace BarcodePrint
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
@@ -82,8 +83,8 @@ namespace BarcodePrint
         //工单墨水打印条码
         public void PrintBarcode(string strWorkOrderNO, string Batch, string FormulaName, double WeighingWeight, string barcode)
         {
-            // Every failure, including the printer call, ends in the empty catch. The caller
-            // cannot tell whether a label came out.
+            // Every failure, including the printer call, is rethrown to the caller, as in every
+            // print method here.
             try
             {
                 if (printService != null)
@@ -233,7 +234,7 @@ namespace BarcodePrint
             }
             catch (Exception ex)
             {
-                
+                throw;
             }
         }
 
@@ -326,7 +327,7 @@ namespace BarcodePrint
             }
             catch (Exception ex)
             {
-                
+                throw;
             }
         }
 
@@ -363,7 +364,7 @@ namespace BarcodePrint
                             String decodedString = utf8.GetString(encodedBytes);
                             Encoding gb2312 = Encoding.GetEncoding("gb2312");
                             // Encoding.GetEncoding("gb2312") throws when that code page is not
-                            // available, and the catch then stops this label from printing.
+                            // available, and the label then fails with that error.
                             byte[] gChars = Encoding.Convert(utf8, gb2312, encodedBytes);
                             string Chars2 = gb2312.GetString(gChars);
 
@@ -392,7 +393,7 @@ namespace BarcodePrint
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -576,7 +577,7 @@ namespace BarcodePrint
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -627,7 +628,7 @@ namespace BarcodePrint
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -683,7 +684,7 @@ namespace BarcodePrint
                                 case "WorkOrder1":
                                     // Only the first three work orders are printed. Any beyond
                                     // that are dropped. WorkOrders and Barcodes must not be null,
-                                    // or the catch suppresses the whole label.
+                                    // or the whole label fails.
                                     pr.Content = WorkOrders.Count > 0 ? WorkOrders[0] : "";
                                     break;
                                 case "WorkOrder2":
@@ -779,7 +780,7 @@ namespace BarcodePrint
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -853,6 +854,7 @@ namespace BarcodePrint
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
@@ -928,6 +930,7 @@ namespace BarcodePrint
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
@@ -1009,6 +1012,7 @@ namespace BarcodePrint
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
@@ -1083,6 +1087,7 @@ namespace BarcodePrint
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
     }

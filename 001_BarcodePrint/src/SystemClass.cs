@@ -14,8 +14,8 @@ namespace BarcodePrint
         public static List<PrintBarcode> printBarcodes;
         static SystemClass()
         {
-            // The list is created before loading, so it is never null, even when the file is
-            // missing or unreadable.
+            // The list is created before loading; a missing or unreadable file is rethrown, as in
+            // LoadDeviceXml, and fails the type initializer.
             printBarcodes = new List<PrintBarcode>();
             GetPrinterSetting();
         }
@@ -40,10 +40,10 @@ namespace BarcodePrint
                 {
                     printBarcodes = new List<PrintBarcode>();
                     PrintBarcode printBarcode;
-                    // Every child here must be an element: an XML comment fails the XmlElement
-                    // cast and ends loading.
                     foreach (XmlNode nodePrint in node.ChildNodes)
                     {
+                        // A comment among the layouts is not one.
+                        if (nodePrint.NodeType != XmlNodeType.Element) continue;
                         printBarcode = new PrintBarcode();
                         printBarcode.printSetup = new PrintBarcode.PrintSetup();
                         printBarcode.printWords = new List<PrintBarcode.PrintWord>();
@@ -115,7 +115,7 @@ namespace BarcodePrint
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
     }

@@ -69,8 +69,6 @@ namespace BarcodePrint
                 MessageBox.Show("入库日期非日期格式");
                 return;
             }
-            // A leading zero is lost later: "05" parses to 5 and is written as "5", making the
-            // barcode one character shorter.
             if (this.txtWG.Text.Length != 2)
             {
                 MessageBox.Show("条码重量必须2位");
@@ -110,7 +108,7 @@ namespace BarcodePrint
                 string strBarcode = string.Empty;
                 // With T001, weight 20 and copy 1 this gives "10T0019999", the yyMMdd date, then
                 // "2099901".
-                strBarcode = "10" + this.txtMaterialNo.Text + "9999" + date.ToString("yyMMdd") + WG.ToString() + "9990" + i.ToString();
+                strBarcode = "10" + this.txtMaterialNo.Text + "9999" + date.ToString("yyMMdd") + this.txtWG.Text + "9990" + i.ToString();
 
                 barcodePrinter.PrintBarcodeRALREREL(this.txtMaterialNo.Text, (double)WG, strBarcode);
             }

@@ -27,7 +27,7 @@ namespace BarcodePrint
         /// Win32 conversion from a multi-byte code page to UTF-16.
         /// </summary>
         [DllImport("kernel32.dll")]
-        public static extern int MultiByteToWideChar(int CodePage, int dwFlags, string lpMultiByteStr, int cchMultiByte, [MarshalAs(UnmanagedType.LPWStr)]string lpWideCharStr, int cchWideChar);
+        public static extern int MultiByteToWideChar(int CodePage, int dwFlags, string lpMultiByteStr, int cchMultiByte, [MarshalAs(UnmanagedType.LPWStr)]StringBuilder lpWideCharStr, int cchWideChar);
         public frm_RENLATIA()
         {
 
@@ -72,11 +72,10 @@ namespace BarcodePrint
             // means the call failed.
             int len = MultiByteToWideChar(toEncode, 0, content, -1, null, 0);
 
-            Char[] tempChar = new char[len];
-            string rtstr = new string(tempChar);
+            StringBuilder rtstr = new StringBuilder(len);
 
             MultiByteToWideChar(toEncode, 0, content, -1, rtstr, len);
-            return rtstr;
+            return rtstr.ToString();
         }
 
         /// <summary>
