@@ -38,9 +38,9 @@ namespace UploadMaterialInformation
         }
 
         /// <summary>
-        /// The four inserts run as separate, uncommitted-together statements and only the final
-        /// flag update is transactional, so a failure midway leaves rows copied but still marked
-        /// unsent and they are copied again on the next pass.
+        /// The four inserts run as separate statements and each skips rows the central database
+        /// already holds; the flags are set only on records found there. A pass that fails midway,
+        /// or a record saved while a pass runs, is therefore copied once, on a later pass.
         /// </summary>
         public Boolean UploadMaterialPackage()
         {
@@ -56,6 +56,7 @@ namespace UploadMaterialInformation
                 strSql.AppendLine("insert into Tanks.AWS_V5.[dbo].[t_MFG_TotalPackageLotNum](TotalPackageNo, TotalPackageLotNum, TotalWeight)");
                 strSql.AppendLine("select TotalPackageNo, TotalPackageLotNum, TotalWeight from  [dbo].[t_MFG_TotalPackageLotNum] t2");
                 strSql.AppendLine("where t2.IsPrint =1 and t2.IsUpload =0 ");
+                strSql.AppendLine("and not exists (select 1 from Tanks.AWS_V5.[dbo].[t_MFG_TotalPackageLotNum] c where c.TotalPackageLotNum = t2.TotalPackageLotNum)");
 
                 db.ExecuteNonQuery(strSql.ToString());
 
@@ -67,6 +68,7 @@ namespace UploadMaterialInformation
                 // without a matching printed, unsent total are skipped.
                 strSql.AppendLine("left join  [dbo].[t_MFG_TotalPackageLotNum] t2 on t1.TotalPackageLotNum = t2.TotalPackageLotNum");
                 strSql.AppendLine("where t2.IsPrint =1 and t2.IsUpload =0");
+                strSql.AppendLine("and not exists (select 1 from Tanks.AWS_V5.[dbo].t_MFG_TotalPackageLotNumEntry c where c.TotalPackageLotNum = t1.TotalPackageLotNum)");
 
                 db.ExecuteNonQuery(strSql.ToString());
 
@@ -77,6 +79,7 @@ namespace UploadMaterialInformation
                 strSql.AppendLine("insert into Tanks.AWS_V5.[dbo].t_MFG_PackageLotNum (PackageID,PackageNo, PackageLotNum, PackageWeight, PackageUser, Notes)");
                 strSql.AppendLine("select t1.PackageID, t1.PackageNo, t1.PackageLotNum, t1.PackageWeight, t1.PackageUser, t1.Notes from t_MFG_PackageLotNum t1 ");
                 strSql.AppendLine("where t1.IsUpload =0");
+                strSql.AppendLine("and not exists (select 1 from Tanks.AWS_V5.[dbo].t_MFG_PackageLotNum c where c.PackageLotNum = t1.PackageLotNum)");
                 db.ExecuteNonQuery(strSql.ToString());
 
                 // 上传PackageLotNumEntry
@@ -85,6 +88,7 @@ namespace UploadMaterialInformation
                 strSql.AppendLine("select t1.PackageLotNum, MaterialNo, MaterialWeight, WeighingValue, MaterialLotNum from t_MFG_PackageLotNumEntry t1 ");
                 strSql.AppendLine("left join t_MFG_PackageLotNum t4 on t1.PackageLotNum = t4.PackageLotNum");
                 strSql.AppendLine("where  t4.IsUpload = 0");
+                strSql.AppendLine("and not exists (select 1 from Tanks.AWS_V5.[dbo].t_MFG_PackageLotNumEntry c where c.PackageLotNum = t1.PackageLotNum)");
 
                 db.ExecuteNonQuery(strSql.ToString());
 
@@ -92,8 +96,8 @@ namespace UploadMaterialInformation
                 strSql.Clear();
                 // Both updates are one batch string, so they run as a single command inside one
                 // transaction and are committed or rolled back together.
-                strSql.AppendLine("UPDATE t_MFG_TotalPackageLotNum set IsUpload = 1 where IsPrint =1 and  IsUpload = 0");
-                strSql.AppendLine("UPDATE t_MFG_PackageLotNum set IsUpload = 1 where IsUpload =0  ");
+                strSql.AppendLine("UPDATE t_MFG_TotalPackageLotNum set IsUpload = 1 where IsPrint =1 and  IsUpload = 0 and TotalPackageLotNum in (select TotalPackageLotNum from Tanks.AWS_V5.[dbo].[t_MFG_TotalPackageLotNum])");
+                strSql.AppendLine("UPDATE t_MFG_PackageLotNum set IsUpload = 1 where IsUpload =0 and PackageLotNum in (select PackageLotNum from Tanks.AWS_V5.[dbo].t_MFG_PackageLotNum) ");
                 arrSql.Add(strSql.ToString());
 
                 blnResult = db.ExecuteSqlTran_1(arrSql);

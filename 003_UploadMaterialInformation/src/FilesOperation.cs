@@ -5,12 +5,11 @@ using System.Text;
 namespace UploadMaterialInformation
 {
     /// <summary>
-    /// Appends text to files; the lock covers only this instance, and every caller creates a new
-    /// instance.
+    /// Appends text to files; one lock for all instances, as every caller creates a new one.
     /// </summary>
     public class FilesOperation
     {
-        private object lockHelper = new object();
+        private static object lockHelper = new object();
         /// <summary>
         /// 保存文件
         /// </summary>
@@ -25,7 +24,7 @@ namespace UploadMaterialInformation
                 bool result = false;
 
                 // 锁定
-                lock (this.lockHelper)
+                lock (lockHelper)
                 {
                     try
                     {

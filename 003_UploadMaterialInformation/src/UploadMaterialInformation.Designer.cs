@@ -7,6 +7,7 @@ namespace UploadMaterialInformation {
         private System.Collections.ArrayList arrLog = new System.Collections.ArrayList();
         private System.ComponentModel.IContainer components = null;
         private string logName = "UploadTotalPackage";
+        private System.Timers.Timer timer;
 
         #endregion Private Fields
 
@@ -28,7 +29,7 @@ namespace UploadMaterialInformation {
                 arrLog.Add("###自动上传总料包信息服务启动###");
                 Log.GetIns().WriteReadmeLog(arrLog, Log.LogType.Handshake, logName);
 
-                System.Timers.Timer timer = new System.Timers.Timer();
+                timer = new System.Timers.Timer();
                 timer.Interval = 30 * 1000; //30s
                 timer.Elapsed += new System.Timers.ElapsedEventHandler(UploadTotalPackageInformationStart);
                 timer.AutoReset = true;
@@ -44,6 +45,8 @@ namespace UploadMaterialInformation {
         }
 
         private void UploadTotalPackageInformationStart(object source, System.Timers.ElapsedEventArgs e) {
+            // A tick that comes while a pass still runs is let go.
+            if (!System.Threading.Monitor.TryEnter(arrLog)) return;
             try {
                 arrLog.Clear();
                 arrLog.Add("***自动上传总料包信息服务执行开始***");
@@ -63,9 +66,13 @@ namespace UploadMaterialInformation {
 
                 Log.GetIns().WriteErrorLog(ex, Log.LogType.SqlError);
             }
+            finally {
+                System.Threading.Monitor.Exit(arrLog);
+            }
         }
 
         protected override void OnStop() {
+            timer?.Stop();
             EventLog.WriteEntry("AutoScale.UploadTotalPackage.Service Stop");
 
             arrLog.Clear();
@@ -86,7 +93,7 @@ namespace UploadMaterialInformation {
 
         private void InitializeComponent() {
             this.components = new System.ComponentModel.Container();
-            this.ServiceName = "UploadMaterialInformation";
+            this.ServiceName = "AutoScale.UploadMaterialInformation.Service";
         }
 
         #endregion Private Methods
