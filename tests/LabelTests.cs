@@ -190,43 +190,43 @@ namespace Tests
             Assert.All(layout.print2DCodeTypes, t => Assert.True(t.ValidFlag));
         }
 
+        /// <summary>Runs test with XML/Barcode.xml holding xml, and deletes the file again.</summary>
+        static void WithBarcodeXml(string xml, Action test)
+        {
+            string file = Path.Combine(Application.StartupPath, "XML", "Barcode.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, xml);
+            try
+            {
+                test();
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         [Fact]
         public void CaptionsAreTranslatedWhenBarcodeXmlHasLanguageTable()
         {
-            string folder = Path.Combine(Application.StartupPath, "XML");
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "Barcode.xml"),
-                "<NewDataSet><BarcodeLanguage><WordCode>工单：</WordCode><zh-CN>工单号：</zh-CN></BarcodeLanguage></NewDataSet>");
-            try
+            WithBarcodeXml("<NewDataSet><BarcodeLanguage><WordCode>工单：</WordCode><zh-CN>工单号：</zh-CN></BarcodeLanguage></NewDataSet>", () =>
             {
                 var label = Label("2DMMicroScale01", () => new Printer("2DMMicroScale01").PrintBarcode("WO1", "B1", "F1", 200, "BC1"));
 
                 Assert.Equal(new[] { "工单号：WO1", "批次：B1" }, Values(label, "WINDOWSFONT").Take(2));
-            }
-            finally
-            {
-                File.Delete(Path.Combine(folder, "Barcode.xml"));
-            }
+            });
         }
 
         [Fact]
         public void PrintingErrorsReachTheCaller()
         {
             // A language table without the zh-CN column that captions are read from.
-            string folder = Path.Combine(Application.StartupPath, "XML");
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "Barcode.xml"),
-                "<NewDataSet><BarcodeLanguage><WordCode>工单：</WordCode><en-US>Work order:</en-US></BarcodeLanguage></NewDataSet>");
-            try
+            WithBarcodeXml("<NewDataSet><BarcodeLanguage><WordCode>工单：</WordCode><en-US>Work order:</en-US></BarcodeLanguage></NewDataSet>", () =>
             {
                 Assert.Throws<ArgumentException>(() => new Printer("2DMMicroScale01").PrintBarcode("WO1", "B1", "F1", 200, "BC1"));
                 Assert.Throws<ArgumentException>(() => new Printer("MMicroScale01_NorroTor1").PrintBarcode_NorroTor(
                     new WorkOrderCompletionBarcodeModel { WorkOrderNo = "WO1", listWeighingRecordModels = new List<WeighingRecordModel>() }));
-            }
-            finally
-            {
-                File.Delete(Path.Combine(folder, "Barcode.xml"));
-            }
+            });
         }
     }
 }
