@@ -8,6 +8,9 @@ static class TSql
 {
     static readonly string[] ScriptWords = { "DECLARE", "EXEC", "EXECUTE", "PIVOT" };
 
+    /// <summary>A name in brackets, where ]] stands for ].</summary>
+    const string BracketName = @"\[(?:[^\]]|\]\])*\]";
+
     /// <summary>Splits a batch into statements: at ';' and where a new statement starts
     /// without one (T-SQL needs no separator), outside strings, comments and parentheses.</summary>
     public static List<string> Split(string sql)
@@ -163,7 +166,10 @@ static class TSql
 
     /// <summary>[a]]b] becomes "a]b": SQLite's brackets know no ]] escape.</summary>
     static string Brackets(string sql) =>
-        Regex.Replace(sql, @"\[((?:[^\]]|\]\])*)\]", m => "\"" + m.Groups[1].Value.Replace("]]", "]").Replace("\"", "\"\"") + "\"");
+        Regex.Replace(sql, BracketName, m => "\"" + Name(m.Value).Replace("\"", "\"\"") + "\"");
+
+    /// <summary>The name in brackets, as QUOTENAME gives it.</summary>
+    public static string Quote(string name) => "[" + name.Replace("]", "]]") + "]";
 
     /// <summary>SELECT @v = expression FROM ...: the variable, the expression and the rest.</summary>
     public static (string, string, string)? Assignment(string statement)
@@ -177,7 +183,7 @@ static class TSql
     /// query, SUM(CASE WHEN k = 'A' THEN v END) AS [A], ... FROM (query) p GROUP BY the other columns) AS pvt.</summary>
     static string Pivot(string sql, List<string> literals)
     {
-        var m = Regex.Match(sql, @"\)\s*(?:AS\s+)?(\w+)\s+PIVOT\s*\(\s*(\w+)\s*\(\s*(\[?\w+\]?)\s*\)\s*FOR\s+(\[?\w+\]?)\s+IN\s*\(((?:\[(?:[^\]]|\]\])*\]|[^()\[\]])*)\)\s*\)\s*(?:AS\s+)?(\w+)", RegexOptions.IgnoreCase);
+        var m = Regex.Match(sql, @"\)\s*(?:AS\s+)?(\w+)\s+PIVOT\s*\(\s*(\w+)\s*\(\s*(\[?\w+\]?)\s*\)\s*FOR\s+(\[?\w+\]?)\s+IN\s*\(((?:" + BracketName + @"|[^()\[\]])*)\)\s*\)\s*(?:AS\s+)?(\w+)", RegexOptions.IgnoreCase);
         if (!m.Success) return sql;
         int open = m.Index;
         for (int depth = 0; ; open--)
@@ -188,11 +194,11 @@ static class TSql
         string query = sql.Substring(open + 1, m.Index - open - 1);
         string value = Name(m.Groups[3].Value), key = Name(m.Groups[4].Value);
         var groups = SelectNames(query).Where(n => !n.Equals(value, StringComparison.OrdinalIgnoreCase) && !n.Equals(key, StringComparison.OrdinalIgnoreCase))
-            .Select(n => "[" + n.Replace("]", "]]") + "]").ToList();
-        var columns = Regex.Matches(m.Groups[5].Value, @"\[(?:[^\]]|\]\])*\]|[^,\s]+").Select(c => Name(c.Value)).Select(c =>
+            .Select(Quote).ToList();
+        var columns = Regex.Matches(m.Groups[5].Value, BracketName + @"|[^,\s]+").Select(c => Name(c.Value)).Select(c =>
         {
             literals.Add("'" + c.Replace("'", "''") + "'");
-            return m.Groups[2].Value + "(CASE WHEN [" + key + "] = \u0001" + (literals.Count - 1) + "\u0001 THEN [" + value + "] END) AS [" + c.Replace("]", "]]") + "]";
+            return m.Groups[2].Value + "(CASE WHEN [" + key + "] = \u0001" + (literals.Count - 1) + "\u0001 THEN [" + value + "] END) AS " + Quote(c);
         });
         return sql.Substring(0, open) + "(SELECT " + string.Join(", ", groups.Concat(columns)) + " FROM (" + query + ") "
             + m.Groups[1].Value + " GROUP BY " + string.Join(", ", groups) + ") AS " + m.Groups[6].Value + sql.Substring(m.Index + m.Length);
@@ -209,7 +215,7 @@ static class TSql
     {
         var names = new List<string>();
         var from = new Regex(@"\G\s+FROM\b", RegexOptions.IgnoreCase);
-        string Item(int start, int end) => Name(Regex.Match(query.Substring(start, end - start), @"(\[[^\]]*\]|\w+)\s*$").Groups[1].Value);
+        string Item(int start, int end) => Name(Regex.Match(query.Substring(start, end - start), @"(" + BracketName + @"|\w+)\s*$").Groups[1].Value);
         int depth = 0, first = Regex.Match(query, @"^\s*SELECT\s+(DISTINCT\s+)?", RegexOptions.IgnoreCase).Length, i = first;
         for (; i < query.Length && !(depth == 0 && from.IsMatch(query, i)); i++)
         {
@@ -235,7 +241,7 @@ static class TSql
     /// variable declared as text, and adds otherwise; SQLite's + only adds, so such a run gets ||.</summary>
     static string Concat(string sql, ICollection<string> strings)
     {
-        string[] tokens = Regex.Matches(sql, @"\u0001\d+\u0001|@?[\w.]+|\[(?:[^\]]|\]\])*\]|\s+|.", RegexOptions.Singleline).Select(t => t.Value).ToArray();
+        string[] tokens = Regex.Matches(sql, @"\u0001\d+\u0001|@?[\w.]+|" + BracketName + @"|\s+|.", RegexOptions.Singleline).Select(t => t.Value).ToArray();
         var levels = new Stack<Run>();
         levels.Push(new Run());
         void End(Run run)

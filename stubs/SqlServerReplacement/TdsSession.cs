@@ -173,7 +173,7 @@ class TdsSession
         db.CreateFunction("tsql_convert", (long n, string s) => s?.Substring(0, (int)Math.Min(n, s.Length)));
         db.CreateFunction("tsql_convert", (long n, string t, long style) => style != 120 ? throw new FormatException(TSql.Unmapped("convert style " + style))
             : t == null ? null : DateTime.Parse(t, inv).ToString("yyyy-MM-dd HH:mm:ss", inv).Substring(0, (int)Math.Min(n, 19)));
-        db.CreateFunction("QUOTENAME", (string s) => s == null || s.Length > 128 ? null : "[" + s.Replace("]", "]]") + "]");
+        db.CreateFunction("QUOTENAME", (string s) => s == null || s.Length > 128 ? null : TSql.Quote(s));
         db.CreateFunction("year", (string t) => t == null ? (long?)null : DateTime.Parse(t, inv).Year);
         Sql("ATTACH DATABASE '" + Program.TanksDb.Replace("'", "''") + "' AS Tanks");
         w.EnvChange(1, TdsWriter.BVarChar(database.Length > 0 ? database : "AWS_V5"), TdsWriter.BVarChar("master"));
