@@ -60,7 +60,7 @@ namespace BarcodePrint
                     ds.Name = node.Attributes["Name"].Value;
 
                     // Each child must be an element; a comment node has no Attributes and throws.
-                    foreach (XmlNode nodeGroup in ((XmlElement)node).ChildNodes)
+                    foreach (XmlNode nodeGroup in node.ChildNodes)
                     {
                         Group g = new Group();
                         g.listDevices = new List<Device>();
@@ -70,7 +70,7 @@ namespace BarcodePrint
                         // "2".
                         g.Sort = nodeGroup.Attributes["Sort"].Value;
 
-                        foreach (XmlNode nodeDevice in ((XmlElement)nodeGroup).ChildNodes)
+                        foreach (XmlNode nodeDevice in nodeGroup.ChildNodes)
                         {
                             Device d = new Device();
 
@@ -136,7 +136,7 @@ namespace BarcodePrint
                         // through the rethrow, fails the whole class.
                         printBarcode.PrintQty = int.Parse(((XmlElement)nodePrint).GetAttribute("PrintQty"));
 
-                        foreach (XmlNode printItem in ((XmlElement)nodePrint).ChildNodes)
+                        foreach (XmlNode printItem in nodePrint.ChildNodes)
                         {
                             // Element names match case-sensitively; children with other names are
                             // skipped without error.
@@ -207,7 +207,7 @@ namespace BarcodePrint
                                     print2DCodeType.Order = int.Parse(((XmlElement)printItem).GetAttribute("Order"));
                                     // Only exactly "Y" turns the flag on; "y", "N" or a missing
                                     // attribute all give false.
-                                    print2DCodeType.ValidFlag = ((XmlElement)printItem).GetAttribute("ValidFlag") == "Y" ? true : false;
+                                    print2DCodeType.ValidFlag = ((XmlElement)printItem).GetAttribute("ValidFlag") == "Y";
                                     // Order and Length are required integers here.
                                     print2DCodeType.Length = int.Parse(((XmlElement)printItem).GetAttribute("Length"));
                                     print2DCodeType.Format = ((XmlElement)printItem).GetAttribute("Format");

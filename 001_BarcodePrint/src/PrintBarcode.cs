@@ -380,11 +380,10 @@ namespace BarcodePrint
             {
                 foreach (var codesetup in print2DCodes)
                 {
-                    string command = string.Empty;
                     // TSPL QRCODE fields: X, Y, error correction L, cell width, auto mode A,
                     // rotation 0, model 2, mask 3, then the data. X 600, Y 230, Height 3 gives
                     // QRCODE 600,230,L,3,A,0,M2,S3,"..."; a " in the data is sent as \["].
-                    command = string.Format(@"QRCODE {0},{1},L,{2},A,0,M2,S3,""{3}""",
+                    string command = string.Format(@"QRCODE {0},{1},L,{2},A,0,M2,S3,""{3}""",
                         codesetup.X, codesetup.Y, codesetup.Height, ("" + codesetup.Code).Replace("\"", "\\[\"]"));
                     BaseTSCPrint.sendcommand(command);
                 }

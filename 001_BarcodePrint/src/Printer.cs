@@ -62,7 +62,7 @@ namespace BarcodePrint
                 printService = LoadDeviceXml.printBarcodes.Where(sn => sn.StationName == StationName).FirstOrDefault();
                 printErrorService = LoadDeviceXml.printBarcodes.Where(sn => sn.StationName == StationName + "Error").FirstOrDefault();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -105,50 +105,48 @@ namespace BarcodePrint
                                 showText = r.Length > 0 ? r[0]["zh-CN"].ToString() : ww;
                             }
 
-                            string showText1 = showText;
-                           
                             // Keys that are not listed here keep their previous Content, because
                             // the shared template is reused between calls.
                             switch (pr.Key)
                             {
                                 case "WorkCommand":
-                                    pr.Content = showText1 + strWorkOrderNO;
+                                    pr.Content = showText + strWorkOrderNO;
                                     break;
                                 case "Batch":
-                                    pr.Content = showText1 + Batch;
+                                    pr.Content = showText + Batch;
                                     break;
                                 case "FormulaName":
-                                    pr.Content = showText1 + FormulaName;
+                                    pr.Content = showText + FormulaName;
                                     break;
                                 case "MaterialPackageWeight":
                                     // double.ToString uses the current culture, so the decimal
                                     // separator depends on the machine's regional settings, for
                                     // example 12.5 or 12,5.
-                                    pr.Content = showText1 + WeighingWeight.ToString() + " g";
+                                    pr.Content = showText + WeighingWeight.ToString() + " g";
                                     break;
                                 case "MachineName":
-                                    pr.Content = showText1 + "1";
+                                    pr.Content = showText + "1";
                                     break;
                                 case "WeighingTime":
                                     // Uses the current culture's default date and time format.
                                     // This differs from the fixed format used for the 2D code
                                     // fields further down.
-                                    pr.Content = showText1 + DateTime.Now.ToString();
+                                    pr.Content = showText + DateTime.Now.ToString();
                                     break;
                                 case "EffectiveTime":
                                     // The text field shows now plus 7 days, while the ExDate 2D
                                     // field below uses now plus 3 days. Change them separately if
                                     // both must agree.
-                                    pr.Content = showText1 + DateTime.Now.AddDays(7).ToString();
+                                    pr.Content = showText + DateTime.Now.AddDays(7).ToString();
                                     break;
                                 case "MaterialNo":
-                                    pr.Content = showText1 + "MaterialNo";
+                                    pr.Content = showText + "MaterialNo";
                                     break;
                                 case "MaterialName":
-                                    pr.Content = showText1 + "MaterialName";
+                                    pr.Content = showText + "MaterialName";
                                     break;
                                 case "Barcode":
-                                    pr.Content = showText1 + barcode;
+                                    pr.Content = showText + barcode;
                                     break;
                             }
                         }
@@ -232,7 +230,7 @@ namespace BarcodePrint
                     printService.TSCBarcodePrint();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -257,15 +255,13 @@ namespace BarcodePrint
                         PrintBarcode.PrintWord pp = printErrorService.printWords.Where(name => name.Key == "WorkCommand").FirstOrDefault();
                         if (pp != null)
                         {
-                            string showText = pp.Text;
-                            pp.Content = showText + strWorkOrderNO;
+                            pp.Content = pp.Text + strWorkOrderNO;
                         }
 
                         pp = printErrorService.printWords.Where(name => name.Key == "Batch").FirstOrDefault();
                         if (pp != null)
                         {
-                            string showText = pp.Text;
-                            pp.Content = showText + Batch;
+                            pp.Content = pp.Text + Batch;
                         }
 
                         pp = printErrorService.printWords.Where(name => name.Key == "RowError").FirstOrDefault();
@@ -325,7 +321,7 @@ namespace BarcodePrint
                     printErrorService.TSCBarcodePrint();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -358,7 +354,7 @@ namespace BarcodePrint
                             }
 
                             // The UTF-8 and GB2312 conversions produce decodedString and Chars2,
-                            // and neither is used afterwards. What prints comes from showText2.
+                            // and neither is used afterwards. What prints comes from showText.
                             System.Text.UTF8Encoding utf8 = new System.Text.UTF8Encoding();
                             Byte[] encodedBytes = utf8.GetBytes(showText);
                             String decodedString = utf8.GetString(encodedBytes);
@@ -368,7 +364,6 @@ namespace BarcodePrint
                             byte[] gChars = Encoding.Convert(utf8, gb2312, encodedBytes);
                             string Chars2 = gb2312.GetString(gChars);
 
-                            string showText2 = showText;
                             switch (pr.Key)
                             {
                                 case "FormulaName":
@@ -377,7 +372,7 @@ namespace BarcodePrint
                                     pr.Content = "物料编号:" + FormulaName;
                                     break;
                                 case "MaterialPackageWeight":
-                                    pr.Content = showText2 + WeighingWeight.ToString() + " g";
+                                    pr.Content = showText + WeighingWeight.ToString() + " g";
                                     break;
                             }
                         }
@@ -391,7 +386,7 @@ namespace BarcodePrint
                     printService.TSCBarcodePrint();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -575,7 +570,7 @@ namespace BarcodePrint
                     printErrorService.TSCBarcodePrint();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -588,15 +583,13 @@ namespace BarcodePrint
         {
             try
             {
-                List<string> listBarcodes = new List<string>();
                 if (printService != null)
                 {
                     if (printService.printWords != null)
                     {
                         foreach (var pr in printService.printWords)
                         {
-                            string ww = pr.Text;
-                            string showText = ww;
+                            string showText = pr.Text;
 
                             // This method does no caption translation, and the same is true of
                             // every method after it. The template text prints as it is.
@@ -626,7 +619,7 @@ namespace BarcodePrint
                     printService.TSCBarcodePrint();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -639,15 +632,13 @@ namespace BarcodePrint
         {
             try
             {
-                List<string> listBarcodes = new List<string>();
                 if (printService != null)
                 {
                     if (printService.printWords != null)
                     {
                         foreach (var pr in printService.printWords)
                         {
-                            string ww = pr.Text;
-                            string showText = ww;
+                            string showText = pr.Text;
 
                             switch (pr.Key)
                             {
@@ -778,7 +769,7 @@ namespace BarcodePrint
                     printService.TSCBarcodePrint();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -791,15 +782,13 @@ namespace BarcodePrint
         {
             try
             {
-                List<string> listBarcodes = new List<string>();
                 if (printService != null)
                 {
                     if (printService.printWords != null)
                     {
                         foreach (var pr in printService.printWords)
                         {
-                            string ww = pr.Text;
-                            string showText = ww;
+                            string showText = pr.Text;
 
                             switch (pr.Key)
                             {
@@ -852,7 +841,7 @@ namespace BarcodePrint
                     printService.TSCBarcodePrint();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -865,15 +854,13 @@ namespace BarcodePrint
         {
             try
             {
-                List<string> listBarcodes = new List<string>();
                 if (printService != null)
                 {
                     if (printService.printWords != null)
                     {
                         foreach (var pr in printService.printWords)
                         {
-                            string ww = pr.Text;
-                            string showText = ww;
+                            string showText = pr.Text;
 
                             switch (pr.Key)
                             {
@@ -928,7 +915,7 @@ namespace BarcodePrint
                     printService.TSCBarcodePrint();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -941,15 +928,13 @@ namespace BarcodePrint
         {
             try
             {
-                List<string> listBarcodes = new List<string>();
                 if (printService != null)
                 {
                     if (printService.printWords != null)
                     {
                         foreach (var pr in printService.printWords)
                         {
-                            string ww = pr.Text;
-                            string showText = ww;
+                            string showText = pr.Text;
 
                             switch (pr.Key)
                             {
@@ -1010,7 +995,7 @@ namespace BarcodePrint
                     printService.TSCBarcodePrint();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }
@@ -1023,15 +1008,13 @@ namespace BarcodePrint
         {
             try
             {
-                List<string> listBarcodes = new List<string>();
                 if (printService != null)
                 {
                     if (printService.printWords != null)
                     {
                         foreach (var pr in printService.printWords)
                         {
-                            string ww = pr.Text;
-                            string showText = ww;
+                            string showText = pr.Text;
 
                             switch (pr.Key)
                             {
@@ -1085,7 +1068,7 @@ namespace BarcodePrint
                     printService.TSCBarcodePrint();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 throw;
             }

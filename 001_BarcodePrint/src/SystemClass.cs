@@ -55,7 +55,7 @@ namespace BarcodePrint
                         // further loading.
                         printBarcode.PrintQty = int.Parse(((XmlElement)nodePrint).GetAttribute("PrintQty"));
 
-                        foreach (XmlNode printItem in ((XmlElement)nodePrint).ChildNodes)
+                        foreach (XmlNode printItem in nodePrint.ChildNodes)
                         {
                             // Only these three child names are read, case-sensitively; any other
                             // element is ignored.

@@ -33,12 +33,11 @@ namespace BarcodePrint
             m.ProductNo = "Formula001";//配方编号
             m.WorkOrderNo = "A1117111800001";//工单编号
             m.Batch = 3;
-            WeighingRecordModel weighingRecordModel = new WeighingRecordModel();
             // One record per channel, ChannelNo_Sort 1 to 16; only channels 1, 4, 7 and 15 get a
             // material and weights, the rest carry only Batch and channel number.
             for (int i = 1; i <= 16; i++)
             {
-                weighingRecordModel = new WeighingRecordModel();
+                WeighingRecordModel weighingRecordModel = new WeighingRecordModel();
                 weighingRecordModel.Batch = 3;
                 weighingRecordModel.ChannelNo_Sort = i;//设备通道排序号（从1开始）
                 if (i == 1)

@@ -98,17 +98,14 @@ namespace BarcodePrint
             }
             #endregion
 
-            string a = "RALRERELBarcode";
-            Printer barcodePrinter;
-            barcodePrinter = new Printer(a);
+            Printer barcodePrinter = new Printer("RALRERELBarcode");
 
 
             for (int i = 1; i <= Count; i++)
             {
-                string strBarcode = string.Empty;
                 // With T001, weight 20 and copy 1 this gives "10T0019999", the yyMMdd date, then
                 // "2099901".
-                strBarcode = "10" + this.txtMaterialNo.Text + "9999" + date.ToString("yyMMdd") + this.txtWG.Text + "9990" + i.ToString();
+                string strBarcode = "10" + this.txtMaterialNo.Text + "9999" + date.ToString("yyMMdd") + this.txtWG.Text + "9990" + i.ToString();
 
                 barcodePrinter.PrintBarcodeRALREREL(this.txtMaterialNo.Text, (double)WG, strBarcode);
             }

@@ -103,8 +103,7 @@ namespace BarcodePrint
                     {
                         foreach (var item in printService.printWords)
                         {
-                            string text = item.Text;
-                            String val = text;
+                            String val = item.Text;
                             UTF8Encoding vbUTF8Enc = new UTF8Encoding();
                             Byte[] encodedBytes = vbUTF8Enc.GetBytes(val);
                             String decodedString = vbUTF8Enc.GetString(encodedBytes);
@@ -115,8 +114,6 @@ namespace BarcodePrint
                             byte[] bytes = vbUTF8Enc.GetBytes(val);
                             byte[] newBytes = Encoding.Convert(toEnc, fromEnc, bytes);//编码转换
                             string newstr = fromEnc.GetString(newBytes);
-                            
-                            String aa = val;
 
                             // Customer and CompoundName get their value appended to the template
                             // Text; other keys print Text alone. Content is rewritten on every
@@ -124,13 +121,13 @@ namespace BarcodePrint
                             switch (item.Key)
                             {
                                 case "Customer":
-                                    item.Content = aa + Customer;
+                                    item.Content = val + Customer;
                                     break;
                                 case "CompoundName":
-                                    item.Content = aa + CompoundName;
+                                    item.Content = val + CompoundName;
                                     break;
                                 default:
-                                    item.Content = aa;
+                                    item.Content = val;
                                     break;
                             }
                         }
@@ -162,15 +159,12 @@ namespace BarcodePrint
         {
             try
             {
-                bool flag = false;
-                string Batchs = string.Empty;
-
                 // "104-4" and "104-4,105-1" match; this sample does not, because a second pair
                 // must end in 1.
-                Batchs = "104-4,105-2";
+                string Batchs = "104-4,105-2";
                 Batchs = Batchs.Trim();
                 //正则表达式判断格式
-                flag = Regex.IsMatch(Batchs, @"(^(\d{1,3}-)[1,2,3,4,5]$)|(^(\d{1,3}-)[1,2,3,4,5],(\d{1,3}-)[1]$)");
+                bool flag = Regex.IsMatch(Batchs, @"(^(\d{1,3}-)[1,2,3,4,5]$)|(^(\d{1,3}-)[1,2,3,4,5],(\d{1,3}-)[1]$)");
             }
             catch (Exception)
             {
