@@ -8,7 +8,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-using MaterialPackageBarcodePrint.Model;
 using UploadMaterialInformation;
 
 
@@ -312,10 +311,9 @@ namespace MaterialPackageBarcodePrint
                 SQLStringList.Add(strSql.ToString());
                 strSql.Clear();
                 #endregion
-                DB db1 = new DB();
                 // The insert and the total update run in one transaction so the total never drifts
                 // from the entries.
-                db1.ExecuteSqlTran(SQLStringList);
+                db.ExecuteSqlTran(SQLStringList);
             }
             catch (Exception)
             {
@@ -1083,14 +1081,14 @@ namespace MaterialPackageBarcodePrint
             try
             {
                 DB db = new DB();
-                StringBuilder deleteSql = new StringBuilder();
+                StringBuilder updateSql = new StringBuilder();
                 // The "where 1=0" select gives only the schema, which SaveDgvChg uses to write the
                 // changed rows of dt.
                 db.SaveDgvChg(@"select id, PackageLotNum,MaterialNo ,MaterialWeight,WeighingValue,MaterialLotNum from t_MFG_PackageLotNumEntry where 1=0", dt, dgv);
                 // The weight update runs outside the grid save, so a failure here leaves the saved
                 // entries without the new total.
-                deleteSql.AppendFormat("update t_MFG_PackageLotNum set PackageWeight ={0} where PackageLotNum='{1}' and PackageNo='{2}'", pk.MaterialTotalWeight, SqlText(pk.PackageLotNum), SqlText(pk.PackageNo));
-                db.ExecuteNonQuery(deleteSql.ToString());
+                updateSql.AppendFormat("update t_MFG_PackageLotNum set PackageWeight ={0} where PackageLotNum='{1}' and PackageNo='{2}'", pk.MaterialTotalWeight, SqlText(pk.PackageLotNum), SqlText(pk.PackageNo));
+                db.ExecuteNonQuery(updateSql.ToString());
             }
             catch
             {
@@ -1221,16 +1219,16 @@ namespace MaterialPackageBarcodePrint
                         XmlNodeList elemList = xmlDoc.DocumentElement.GetElementsByTagName("Form");
                         foreach (XmlNode node in elemList)
                         {
-                            XmlElement wordCode = node as XmlElement;
-                            if (wordCode != null)
+                            XmlElement form = node as XmlElement;
+                            if (form != null)
                             {
-                                var code = wordCode.GetAttribute("Name");
-                                foreach (XmlNode n in wordCode.ChildNodes)
+                                var formName = form.GetAttribute("Name");
+                                foreach (XmlNode n in form.ChildNodes)
                                 {
                                     XmlElement cName = n as XmlElement;
                                     if (cName != null)
                                     {
-                                        pDt.Rows.Add(code, cName.GetAttribute("ControlName"), cName.GetAttribute("WordCode"));
+                                        pDt.Rows.Add(formName, cName.GetAttribute("ControlName"), cName.GetAttribute("WordCode"));
                                     }
                                 }
                             }
