@@ -126,7 +126,7 @@ namespace UploadMaterialInformation
         /// </summary>
         public int ExecuteNonQuery(String sql, CommandType commandType, SqlParameter[] parameters)
         {
-            int deletedRows = 0;
+            int affectedRows = 0;
             SqlConnection sqlConnection = new SqlConnection(connectionString);
             SqlCommand sqlCommand = new SqlCommand(sql, sqlConnection);
             sqlCommand.CommandType = commandType;
@@ -138,7 +138,7 @@ namespace UploadMaterialInformation
             try
             {
                 sqlConnection.Open();
-                deletedRows = sqlCommand.ExecuteNonQuery();
+                affectedRows = sqlCommand.ExecuteNonQuery();
             }
             catch (SqlException ex)
             {
@@ -149,7 +149,7 @@ namespace UploadMaterialInformation
                 sqlConnection.Close();
             }
 
-            return deletedRows;
+            return affectedRows;
         }
 
         /// <summary>

@@ -213,7 +213,7 @@ namespace UploadMaterialInformation
                 str.AppendLine();
                 str.AppendFormat("{0} Ect：{1}", strTimeNow, logType);
                 str.AppendLine();
-                str.AppendFormat("{0} {1}", strTimeNow, ex.Message.ToString());
+                str.AppendFormat("{0} {1}", strTimeNow, ex.Message);
                 str.AppendLine();
                 str.AppendFormat("{0} {1}", strTimeNow, ex.Source);
                 str.AppendLine();
